@@ -1,0 +1,8 @@
+namespace Clients.ObneDex.Enum
+{
+    public enum PremiumStatus
+    {
+        Inactive,
+        Active
+    }
+}

@@ -1,0 +1,33 @@
+using Newtonsoft.Json;
+using Plugin.ObneDex.App.Extensions;
+using Plugin.ObneDex.App.Interfaces;
+using Plugin.ObneDex.App.Models;
+using Plugin.ObneDex.App.Wpf.View;
+using Serilog;
+using System.Windows;
+
+namespace Plugin.ObneDex.App.Services
+{
+    public class ObneDexNotificationService : IObneDexNotificationService
+    {
+        public bool ShowConfirmConfigDialog(string address)
+        {
+            var result = false;
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+            });
+
+            return result;
+        }
+
+        public void ShowPreferenceNotify(ObneDexNotification value)
+        {
+            Log.Information(value.ToJson(Formatting.Indented));
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                var view = new PopUpPrivilegeAvailebleView(value);
+                view.ShowDialog();
+            });
+        }
+    }
+}
