@@ -1,5 +1,4 @@
 using System;
-using Plugin.ObneDex.App.Keys;
 using PaymentSystemException = Resto.Front.Api.Exceptions.PaymentSystemException;
 using LicenseRestrictionException = Resto.Front.Api.Exceptions.LicenseRestrictionException;
 using Resto.Front.Api;

@@ -34,7 +34,7 @@ namespace Plugin.ObneDex.App.Services
             {
                 // Если подписка не активна, то скидку не добавляем
                 // и отправляем сообщение об этом
-                if (premiumStatus.Data.Status == Clients.ObneDex.Enum.PremiumStatus.NotActive)
+                if (premiumStatus.Data.Status == Clients.ObneDex.Enum.PremiumStatus.Inactive)
                 {
                     _notification.ShowPreferenceNotify(new ObneDexNotification()
                     {

@@ -15,6 +15,8 @@ namespace Plugin.ObneDex.App.Services
             var result = false;
             Application.Current.Dispatcher.Invoke(() =>
             {
+                result = MessageBox.Show($"Адрес локации ObneDex: {address}. Сохранить настройки?", "ObneDex",
+                    MessageBoxButton.YesNo) == MessageBoxResult.Yes;
             });
 
             return result;

@@ -1,0 +1,27 @@
+using System.IO;
+using System.Xml.Serialization;
+using Newtonsoft.Json;
+
+namespace Plugin.ObneDex.App.Extensions
+{
+    public static class SerializationExtensions
+    {
+        public static string ToJson(this object value, Formatting formatting = Formatting.None) =>
+            JsonConvert.SerializeObject(value, formatting);
+
+        public static string ToXml(this object value)
+        {
+            using (var writer = new StringWriter())
+            {
+                new XmlSerializer(value.GetType()).Serialize(writer, value);
+                return writer.ToString();
+            }
+        }
+
+        public static T FromXml<T>(this string xml)
+        {
+            using (var reader = new StringReader(xml))
+                return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
+        }
+    }
+}

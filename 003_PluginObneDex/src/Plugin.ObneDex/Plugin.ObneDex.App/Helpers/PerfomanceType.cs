@@ -1,0 +1,12 @@
+namespace Plugin.ObneDex.App.Helpers
+{
+    /// <summary>
+    /// Тип преференции
+    /// </summary>
+    public enum PerfomanceType
+    {
+        Discount,
+        Gift,
+        DiscountPosition
+    }
+}
