@@ -1,6 +1,8 @@
 using Clients.ObneDex.Clients;
 using Clients.ObneDex.Interfaces;
 using LazyCache;
+using LazyCache.Providers;
+using Microsoft.Extensions.Caching.Memory;
 using Ninject;
 using Plugin.ObneDex.App.Interfaces;
 using Plugin.ObneDex.App.Services;
@@ -33,7 +35,7 @@ namespace Plugin.ObneDex
 
         public static void Initialize()
         {
-            AppCache = new CachingService();
+            AppCache = new CachingService(new MemoryCacheProvider(new MemoryCache(new MemoryCacheOptions())));
             Kernel = new StandardKernel();
             Kernel.Bind<IConfigurationService>().To<ConfigurationService>().InSingletonScope();
             Kernel.Bind<IPremiumClient>().ToConstant(new PremiumClient(Configuration.GetObmenoConfig(), AppCache));
