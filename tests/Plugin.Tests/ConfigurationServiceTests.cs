@@ -15,6 +15,7 @@ namespace Plugin.Tests
         [Fact]
         public void EmptyConfigsFolderGetsTheDefaults()
         {
+            File.Delete(ConfigFile);
             PluginContext.Initialize();
 
             var config = PluginContext.Configuration.GetObmenoConfig();
@@ -27,7 +28,7 @@ namespace Plugin.Tests
         [Fact]
         public void SaveWritesTheFileAndNotifiesObservers()
         {
-            InitializePlugin();
+            PluginContext.Initialize();
             IObmenoConfig observed = null;
             PluginContext.Configuration.ObmenoConfigObserver.Subscribe(c => observed = c);
             var saved = new ObmenoConfig { Server = "http://127.0.0.1:1/", AuthorizationToken = "token", LocationId = "loc-2" };

@@ -19,7 +19,7 @@ namespace Plugin.Tests
         protected OrderTest()
         {
             Host.Products.Add(_product);
-            InitializePlugin();
+            ObneDex.PluginContext.Initialize();
         }
 
         /// <summary>AddPreference as the order-edit window calls it, on a new order of the host</summary>

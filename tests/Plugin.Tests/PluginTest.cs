@@ -16,7 +16,7 @@ using Xunit;
 namespace Plugin.Tests
 {
     /// <summary>
-    /// ObneDex API stand-in on a free port with the clients of its data.json, and the in-memory iikoFront host
+    /// ObneDex API stand-in on a free port with the clients of its data.json, the configuration pointing at it in the configs folder of the in-memory iikoFront host
     /// </summary>
     public abstract class PluginTest : IDisposable
     {
@@ -37,19 +37,13 @@ namespace Plugin.Tests
             Api = new ObneDexServer(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.json")), port);
             Api.Start();
             Config = new ObmenoConfig { Server = $"http://127.0.0.1:{port}/", AuthorizationToken = "test-basic-token", LocationId = "loc-1" };
+            File.WriteAllText(Path.Combine(ConfigsDirectory, "obmeno_config.xml"), Config.ToXml());
             Host = new InMemoryHost(ConfigsDirectory);
             Host.Start();
         }
 
         /// <summary>A cache of its own: CachingService() shares one across instances</summary>
         protected static IAppCache NewCache() => new CachingService(new MemoryCacheProvider(new MemoryCache(new MemoryCacheOptions())));
-
-        /// <summary>Saves the configuration in the host's configs folder and initializes the plugin's context</summary>
-        protected void InitializePlugin()
-        {
-            File.WriteAllText(Path.Combine(ConfigsDirectory, "obmeno_config.xml"), Config.ToXml());
-            ObneDex.PluginContext.Initialize();
-        }
 
         public void Dispose()
         {
