@@ -17,6 +17,7 @@ namespace Plugin.Tests
         {
             var order = AddPreference(ActiveClient);
             Host.PrintBill(order);
+            Assert.Empty(Api.History);
             Host.CloseOrder(order);
             Host.CloseOrder(order);
 
