@@ -126,7 +126,6 @@ namespace Resto.Front.Api.Data.Common
     public interface IProduct
     {
         Guid Id { get; }
-        string Name { get; }
         IProductCategory Category { get; }
     }
 }
@@ -161,12 +160,10 @@ namespace Resto.Front.Api.Data.Orders
     public interface IOrderProductItem : IOrderItem
     {
         IProduct Product { get; }
-        decimal Amount { get; }
     }
 
     public interface IOrderGuestItem : IOrderGuestItemStub
     {
-        Guid Id { get; }
     }
 
     public interface IDiscountItem

@@ -188,7 +188,6 @@ namespace Resto.Front.Api.Host
 
     public sealed class Guest : IOrderGuestItem
     {
-        public Guid Id { get; } = Guid.NewGuid();
     }
 
     public sealed class DiscountItem : IDiscountItem
