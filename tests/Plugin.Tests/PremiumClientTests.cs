@@ -1,9 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using Clients.ObneDex.Clients;
 using Clients.ObneDex.Enum;
 using Clients.ObneDex.Models;
+using Plugin.Extension;
+using Serilog;
 using Xunit;
 
 namespace Plugin.Tests
@@ -24,6 +27,29 @@ namespace Plugin.Tests
             Assert.Equal(InactiveClient, byCode.Data.Properties.Guid);
             Assert.Equal(PremiumStatus.Inactive, byCode.Data.Status);
             Assert.Equal(1, Api.TokenRequests);
+        }
+
+        [Fact]
+        public void TheIssuedAccessTokenStaysOutOfTheLog()
+        {
+            var log = new StringWriter();
+            var console = Console.Out;
+            var logger = Log.Logger;
+            Console.SetOut(log);
+            Log.Logger = new LoggerConfiguration().WriteTo.IikoSink().CreateLogger();
+            try
+            {
+                var token = new TokenClient(Config, NewCache()).GetToken();
+
+                Assert.False(string.IsNullOrEmpty(token.AccessToken));
+                Assert.Contains("\"/token\"", log.ToString());
+                Assert.DoesNotContain(token.AccessToken, log.ToString());
+            }
+            finally
+            {
+                Log.Logger = logger;
+                Console.SetOut(console);
+            }
         }
 
         [Fact]

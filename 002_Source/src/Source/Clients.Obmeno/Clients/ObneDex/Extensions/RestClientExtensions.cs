@@ -25,11 +25,12 @@ namespace Clients.ObneDex.Extensions
                     Params = request.Parameters?.Where(i => i.Type == ParameterType.GetOrPost).ToDictionary(item => item.Name, item => item.Value),
                     Json = request.Parameters?.Where(i => i.Type == ParameterType.HttpHeader && !string.Equals(i.Name, "Authorization", StringComparison.OrdinalIgnoreCase)).ToDictionary(item => item.Name, item => item.Value)
                 };
+                bool isTokenRequest = request.Parameters?.Any(i => i.Type == ParameterType.GetOrPost && i.Name == "grant_type") == true;
                 var responseBody = new
                 {
                     ExecutionTimeSpan = stopwatch.Elapsed,
                     Status = response?.StatusCode,
-                    response?.Content,
+                    Content = isTokenRequest && response?.IsSuccessful == true ? null : response?.Content,
                     Error = response?.ErrorMessage,
                     Uri = response?.ResponseUri
                 };
