@@ -9,16 +9,16 @@ namespace Clients.ObneDex.Base
     public abstract class BaseObmenoClient
     {
         public RestClient RestClient { get; private set; }
-        public IObmenoConfig SailPlayConfig { get; private set; }
+        public IObmenoConfig Config { get; private set; }
         public IAppCache AppCache { get; private set; }
 
         protected BaseObmenoClient(IObmenoConfig config, IAppCache appCache = default)
         {
-            SailPlayConfig = config;
+            Config = config;
             System.Net.ServicePointManager.UseNagleAlgorithm = false;
             RestClient = new RestClient(new RestClientOptions
             {
-                BaseUrl = new Uri(SailPlayConfig.Server),
+                BaseUrl = new Uri(Config.Server),
                 MaxTimeout = Convert.ToInt32(TimeSpan.FromSeconds(5).TotalMilliseconds),
                 FollowRedirects = true,
                 MaxRedirects = 2,

@@ -15,7 +15,7 @@ namespace Clients.ObneDex.Clients
     public sealed class TokenClient
     {
         private const string UriPathForGetToken = "token";
-        private const string BearerName = "Basic";
+        private const string AuthorizationSchemeName = "Basic";
         private const string AuthorizationHeaderName = "Authorization";
         private const string ContentTypeHeaderName = "Content-Type";
         private const string ContentTypeHeaderValue = "application/x-www-form-urlencoded";
@@ -46,7 +46,7 @@ namespace Clients.ObneDex.Clients
             try
             {
                 RestRequest request = new RestRequest(UriPathForGetToken, Method.Post)
-                    .AddHeader(AuthorizationHeaderName, $"{BearerName} {_config.AuthorizationToken}")
+                    .AddHeader(AuthorizationHeaderName, $"{AuthorizationSchemeName} {_config.AuthorizationToken}")
                     .AddHeader(ContentTypeHeaderName, ContentTypeHeaderValue)
                     .AddParameter(GrantTypeParamName, GrantTypeParamValue, true);
                 string key = $"{request.Resource}-{request.Parameters?.Sum(item => (long)item.Value.GetHashCode())}";

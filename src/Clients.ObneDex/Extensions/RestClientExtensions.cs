@@ -78,8 +78,7 @@ namespace Clients.ObneDex.Extensions
             try { return resp = client.Execute<T>(request); }
             catch (Exception ex)
             {
-                var response = new RestResponse<T> { ErrorException = ex, ErrorMessage = ex.Message };
-                return resp = response;
+                return resp = new RestResponse<T> { ErrorException = ex, ErrorMessage = ex.Message };
             }
             finally
             {
@@ -98,8 +97,7 @@ namespace Clients.ObneDex.Extensions
             try { return resp = client.Execute(request); }
             catch (Exception ex)
             {
-                var response = new RestResponse { ErrorException = ex, ErrorMessage = ex.Message };
-                return resp = response;
+                return resp = new RestResponse { ErrorException = ex, ErrorMessage = ex.Message };
             }
             finally
             {
