@@ -1,3 +1,4 @@
+using Clients.ObneDex.Helpers;
 using FluentValidation;
 using FluentValidation.Results;
 using System;
@@ -37,7 +38,7 @@ namespace Plugin.ObneDex.App.Validators
         /// <returns>Результат</returns>
         private bool BeAValidHost(string link)
         {
-            return link.ToLower().Contains("premium.obmeno.ru".ToLower());
+            return link.ToLower().Contains(BonusLinkHelper.HostPremium);
         }
 
         /// <summary>
@@ -47,7 +48,7 @@ namespace Plugin.ObneDex.App.Validators
         /// <returns>Результат</returns>
         private bool BeAValidGuid(string link)
         {
-            return Regex.IsMatch(link.ToLower(), "([a-z0-9]{8}-([a-z0-9]{4}-){3}[a-z0-9]{12})");
+            return Regex.IsMatch(link.ToLower(), BonusLinkHelper.GuidPattern);
         }
     }
 }
