@@ -16,6 +16,6 @@ namespace Plugin.ObneDex.App.Interfaces
 
         bool Save(ObmenoConfig config);
 
-        void ShowCongiguration(IViewManager viewManager);
+        void ShowConfiguration(IViewManager viewManager);
     }
 }

@@ -19,9 +19,8 @@ namespace Plugin.ObneDex.App.Workers
 
         public IObmenoConfig GetObmenoConfig()
         {
-            var config = PluginContext.AppCache.GetOrAdd(nameof(ObmenoConfig), ObmenoConfigHelper.Load,
+            return PluginContext.AppCache.GetOrAdd(nameof(ObmenoConfig), ObmenoConfigHelper.Load,
                 DateTimeOffset.Now.AddMinutes(30));
-            return config;
         }
 
         public bool Save(ObmenoConfig config)
@@ -40,7 +39,7 @@ namespace Plugin.ObneDex.App.Workers
             }
         }
 
-        public void ShowCongiguration(IViewManager viewManager)
+        public void ShowConfiguration(IViewManager viewManager)
         {
             Application.Current.Dispatcher.Invoke(() =>
             {

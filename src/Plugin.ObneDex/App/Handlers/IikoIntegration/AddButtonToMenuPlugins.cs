@@ -71,7 +71,7 @@ namespace Plugin.ObneDex.App.Handlers.IikoIntegration
             }
             try
             {
-                PluginContext.Configuration.ShowCongiguration(vm.Item1);
+                PluginContext.Configuration.ShowConfiguration(vm.Item1);
             }
             catch (Exception e)
             {
