@@ -22,25 +22,25 @@ namespace Plugin.ObneDex.App.Helpers
         /// <returns>Конфигурационный файл</returns>
         public static ObmenoConfig Load()
         {
-            var directoryPath = Path.Combine(PluginContext.Integration.GetConfigsDirectoryPath(), ObmenoConfigFileName);
+            var configFilePath = Path.Combine(PluginContext.Integration.GetConfigsDirectoryPath(), ObmenoConfigFileName);
             // Если в папке бд iiko существует файл с конфигурацией для obmeno, то используем его
             // В противном случае пытаемся взять файл base.obnedex_config.xml из той папки, где лежит плагин
             // Взятый файл копируем в папку iiko
             // Если файла base конфигурации не существует, то создаем файл в папке iiko, использую дефолтные конфиги
-            var programDataObmenoFile = ObmenoConfig.Default;
-            if (File.Exists(directoryPath))
+            var config = ObmenoConfig.Default;
+            if (File.Exists(configFilePath))
             {
-                return File.ReadAllText(directoryPath).FromXml<ObmenoConfig>();
+                return File.ReadAllText(configFilePath).FromXml<ObmenoConfig>();
             }
-            directoryPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), BaseConfigFileName);
-            if (File.Exists(directoryPath))
+            configFilePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), BaseConfigFileName);
+            if (File.Exists(configFilePath))
             {
-                programDataObmenoFile = File.ReadAllText(directoryPath).FromXml<ObmenoConfig>();
-                Save(programDataObmenoFile);
-                return programDataObmenoFile;
+                config = File.ReadAllText(configFilePath).FromXml<ObmenoConfig>();
+                Save(config);
+                return config;
             }
-            Save(programDataObmenoFile);
-            return programDataObmenoFile;
+            Save(config);
+            return config;
         }
 
         /// <summary>

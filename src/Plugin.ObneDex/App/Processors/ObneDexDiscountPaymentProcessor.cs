@@ -2,11 +2,9 @@ using System;
 using Resto.Front.Api;
 using System.Windows;
 using Resto.Front.Api.Data.Orders;
-using IHttpPluginService = Plugin.ObneDex.App.Interfaces.IObneDexHelper;
 
 using PaymentSystemException = Resto.Front.Api.Exceptions.PaymentSystemException;
 using LicenseRestrictionException = Resto.Front.Api.Exceptions.LicenseRestrictionException;
-using IikoIErrorNotificationService = Plugin.ObneDex.App.Interfaces.IObneDexNotificationService;
 using Serilog;
 using Resto.Front.Api.Data.Payments;
 using Resto.Front.Api.Data.Security;
@@ -38,10 +36,10 @@ namespace Plugin.ObneDex.App.Processors
 
         public static IDisposable Register()
         {
-            IDisposable registerSupChappyProcessor = null;
+            IDisposable paymentProcessor = null;
             try
             {
-                registerSupChappyProcessor = PluginContext.Operations.RegisterPaymentSystem(new ObneDexDiscountPaymentProcessor(), false);
+                paymentProcessor = PluginContext.Operations.RegisterPaymentSystem(new ObneDexDiscountPaymentProcessor(), false);
                 Log.Information("{ProcessorName} was registered.", nameof(ObneDexDiscountPaymentProcessor));
             }
             catch (Resto.Front.Api.Exceptions.LicenseRestrictionException ex)
@@ -52,7 +50,7 @@ namespace Plugin.ObneDex.App.Processors
             {
                 Log.Error(ex, ex.Message);
             }
-            return registerSupChappyProcessor;
+            return paymentProcessor;
         }
 
         #endregion

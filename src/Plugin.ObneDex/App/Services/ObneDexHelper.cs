@@ -74,18 +74,18 @@ namespace Plugin.ObneDex.App.Services
                                 .FirstOrDefault(q => q.Name.ToLower()
                                 .Contains(Extension.Consts.NameDiscounts[2].ToLower()));
 
-                            var giftProducts = value.OperationService.GetAllProducts()
+                            var giftProduct = value.OperationService.GetAllProducts()
                                 .FirstOrDefault(q => q.Category != null && giftCategory != null && q.Category.Id == giftCategory.Id);
 
-                            if (giftProducts != null
+                            if (giftProduct != null
                                 && !value.Order.Items
                                 .OfType<IOrderProductItem>()
-                                .Any(q => q.Product.Id == giftProducts.Id))
+                                .Any(q => q.Product.Id == giftProduct.Id))
                             {
                                 try
                                 {
                                     var session = value.OperationService.CreateEditSession();
-                                    session.AddOrderProductItem(1, giftProducts, (IOrderStub)value.Order, (IOrderGuestItemStub)value.Order.Guests.FirstOrDefault());
+                                    session.AddOrderProductItem(1, giftProduct, (IOrderStub)value.Order, (IOrderGuestItemStub)value.Order.Guests.FirstOrDefault());
                                     value.OperationService.SubmitChanges(PluginContext.Credentials, session);
                                 }
                                 catch (Exception ex)

@@ -21,7 +21,7 @@ namespace Plugin.ObneDex.App.Workers
 
         private readonly SourceList<DiagnosticDto> _diagnosticsInfo = new SourceList<DiagnosticDto>();
 
-        private readonly CancellationTokenSource cancellationToken = new CancellationTokenSource();
+        private readonly CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
         private bool disposedValue;
         private bool IsShowWindowDiagnostic;
 
@@ -185,12 +185,12 @@ namespace Plugin.ObneDex.App.Workers
 
         public void Start()
         {
-            Task.Run(() => { DiagnosticInformationCheck(cancellationToken.Token); }, cancellationToken.Token);
+            Task.Run(() => { DiagnosticInformationCheck(cancellationTokenSource.Token); }, cancellationTokenSource.Token);
         }
 
         public void Stop()
         {
-            cancellationToken.Cancel();
+            cancellationTokenSource.Cancel();
             _diagnosticsInfo.Clear();
         }
 

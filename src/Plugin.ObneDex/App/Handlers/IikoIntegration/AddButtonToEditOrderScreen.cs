@@ -21,12 +21,12 @@ namespace Plugin.ObneDex.App.Handlers.IikoIntegration
         {
             PluginContext.Operations.AddButtonToOrderEditScreen(
                 "ObneDex",
-                ShowMaunalConfirmPrivilege,
+                ShowManualConfirmPrivilege,
                 "M9.99942 0C7.91228 0 5.43771 2.00667 3.39657 5.38027C1.26914 8.87417 0 13.1995 0 16.9557C0 22.4546 3.08571 28 10 28C16.906 28 20 22.4546 20 16.9557C20 13.1995 18.7314 8.87417 16.6143 5.38027C14.554 2.00667 12.0797 0 9.99942 0Z")
                 .DisposeWith(_disposables);
         }
 
-        private void ShowMaunalConfirmPrivilege((Resto.Front.Api.Data.Orders.IOrder, Resto.Front.Api.IOperationService, Resto.Front.Api.UI.IViewManager) obj)
+        private void ShowManualConfirmPrivilege((Resto.Front.Api.Data.Orders.IOrder, Resto.Front.Api.IOperationService, Resto.Front.Api.UI.IViewManager) obj)
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
