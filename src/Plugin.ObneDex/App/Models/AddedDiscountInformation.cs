@@ -16,7 +16,7 @@ namespace Plugin.ObneDex.App.Models
         public Guid? UserId { get; set; }
 
         /// <summary>
-        /// Для 3.5
+        /// Код карты клиента
         /// </summary>
         public string UserNumber { get; set; }
 
