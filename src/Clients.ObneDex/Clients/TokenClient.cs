@@ -19,7 +19,7 @@ namespace Clients.ObneDex.Clients
         private const string AuthorizationHeaderName = "Authorization";
         private const string ContentTypeHeaderName = "Content-Type";
         private const string ContentTypeHeaderValue = "application/x-www-form-urlencoded";
-        private const string GrantTypeParamName = "grant_type";
+        internal const string GrantTypeParamName = "grant_type";
         private const string GrantTypeParamValue = "client_credentials";
 
         public readonly RestClient _restClient;

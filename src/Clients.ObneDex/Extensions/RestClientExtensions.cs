@@ -1,4 +1,4 @@
-using Clients.ObneDex.Extensions;
+using Clients.ObneDex.Clients;
 using LazyCache;
 using Newtonsoft.Json;
 using Polly;
@@ -25,7 +25,7 @@ namespace Clients.ObneDex.Extensions
                     Params = request.Parameters?.Where(i => i.Type == ParameterType.GetOrPost).ToDictionary(item => item.Name, item => item.Value),
                     Json = request.Parameters?.Where(i => i.Type == ParameterType.HttpHeader && !string.Equals(i.Name, "Authorization", StringComparison.OrdinalIgnoreCase)).ToDictionary(item => item.Name, item => item.Value)
                 };
-                bool isTokenRequest = request.Parameters?.Any(i => i.Type == ParameterType.GetOrPost && i.Name == "grant_type") == true;
+                bool isTokenRequest = request.Parameters?.Any(i => i.Type == ParameterType.GetOrPost && i.Name == TokenClient.GrantTypeParamName) == true;
                 var responseBody = new
                 {
                     ExecutionTimeSpan = stopwatch.Elapsed,
